@@ -1,0 +1,4 @@
+// The cube's six faces.
+public enum Sides {
+    up, down, left, right, front, back
+}

@@ -1,0 +1,5 @@
+public class IntroOverReceiver : EventReceiver {
+    protected override void OnTrigger() {
+        Gruv.SetIntroOver();
+    }
+}

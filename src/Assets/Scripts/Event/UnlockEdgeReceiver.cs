@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class UnlockEdgeReceiver : EventReceiver {
+    [SerializeField]
+    private Edge edge;
+
+    protected override void OnTrigger() {
+        edge.Unlock();
+    }
+}

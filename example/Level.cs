@@ -7,6 +7,7 @@ using System.Reflection;
 // (private ones too, by name), then every object but the credits is activated.
 public class Level {
     public Gruv gruv;
+    public AudioManager audioManager;
     public CameraScript cameraScript;
     public CubeMap cube;
     public Edge edge;
@@ -36,7 +37,7 @@ public class Level {
         foreach (string name in new[] { "RotateWorld", "WakeUp", "Unlock" }) {
             sounds.Add(new AudioManager.Sound { name = name, clip = new AudioClip(name, 1) });
         }
-        Add<AudioManager>(Object("AudioManager"), ("sounds", sounds));
+        audioManager = Add<AudioManager>(Object("AudioManager"), ("sounds", sounds));
 
         GameObject cameraObject = Object("Camera", null, new Vector3(0, 10, -20));
         cameraObject.transform.localRotation = Quaternion.Euler(new Vector3(30, 0, 0));
@@ -113,7 +114,7 @@ public class Level {
         return gameObject;
     }
 
-    private static EventHolder Events(params EventReceiver[] receivers) {
+    public static EventHolder Events(params EventReceiver[] receivers) {
         return Set(new EventHolder(), ("events", new List<EventReceiver>(receivers)));
     }
 
@@ -121,7 +122,7 @@ public class Level {
         return Set(gameObject.AddComponent<T>(), fields);
     }
 
-    private static T Set<T>(T target, params (string field, object value)[] fields) {
+    public static T Set<T>(T target, params (string field, object value)[] fields) {
         foreach ((string field, object value) in fields) {
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }

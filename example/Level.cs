@@ -32,23 +32,23 @@ public class Level {
     private void Make() {
         AnimationCurve linear = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
 
-        Add<Inputs>(Object("Inputs"));
+        Add<Inputs>(Create("Inputs"));
         List<AudioManager.Sound> sounds = new List<AudioManager.Sound>();
         foreach (string name in new[] { "RotateWorld", "WakeUp", "Unlock" }) {
             sounds.Add(new AudioManager.Sound { name = name, clip = new AudioClip(name, 1) });
         }
-        audioManager = Add<AudioManager>(Object("AudioManager"), ("sounds", sounds));
+        audioManager = Add<AudioManager>(Create("AudioManager"), ("sounds", sounds));
 
-        GameObject cameraObject = Object("Camera", null, new Vector3(0, 10, -20));
+        GameObject cameraObject = Create("Camera", null, new Vector3(0, 10, -20));
         cameraObject.transform.localRotation = Quaternion.Euler(new Vector3(30, 0, 0));
-        cameraScript = Add<CameraScript>(cameraObject, ("direction", Object("CameraDirection").transform));
+        cameraScript = Add<CameraScript>(cameraObject, ("direction", Create("CameraDirection").transform));
 
         // The cube, 14 across around the origin; each side node stands on its face, its up the face's outside
-        Transform cubeNode = Object("Cube").transform;
+        Transform cubeNode = Create("Cube").transform;
         Transform[] nodes = new Transform[6];
         Vector3[] rotations = { new Vector3(0, 0, 0), new Vector3(180, 0, 0), new Vector3(0, 0, 90), new Vector3(0, 0, -90), new Vector3(90, 0, 0), new Vector3(-90, 0, 0) };
         for (int i = 0; i < 6; i++) {
-            nodes[i] = Object(((Sides)i).ToString()).transform;
+            nodes[i] = Create(((Sides)i).ToString()).transform;
             nodes[i].localRotation = Quaternion.Euler(rotations[i]);
             nodes[i].localPosition = nodes[i].rotation * new Vector3(0, 7, 0);
         }
@@ -57,15 +57,15 @@ public class Level {
         cube = Add<CubeMap>(cubeNode.gameObject, ("sides", sides), ("blendCurve", linear), ("blendDuration", 0.4f), ("worldSize", 14f));
 
         // Gruv on the top face
-        GameObject gruvObject = Object("Gruv", null, new Vector3(0, 7, 0));
+        GameObject gruvObject = Create("Gruv", null, new Vector3(0, 7, 0));
         gruvObject.tag = "Player";
         gruvObject.AddComponent<CharacterController>();
-        Add<ModelHolder>(gruvObject, ("animator", Object("GruvModel", gruvObject.transform).AddComponent<Animator>()));
+        Add<ModelHolder>(gruvObject, ("animator", Create("GruvModel", gruvObject.transform).AddComponent<Animator>()));
         AudioSource footsteps = gruvObject.AddComponent<AudioSource>();
         footsteps.clip = new AudioClip("Footsteps", 10);
         Gruv.BlendValues blend = new Gruv.BlendValues { blendCurve = linear, blendCurveY = linear };
         gruv = Add<Gruv>(gruvObject, ("movementSpeed", 4f), ("movementSpeedBlend", 4f), ("turningSpeed", 8f), ("footsteps", footsteps),
-            ("keyNode", Object("KeyNode", gruvObject.transform, new Vector3(0, 2, 0)).transform), ("blendUp", blend), ("blendDown", blend));
+            ("keyNode", Create("KeyNode", gruvObject.transform, new Vector3(0, 2, 0)).transform), ("blendUp", blend), ("blendDown", blend));
 
         // The intro ends when the trigger at Gruv's start has held its events for its pause
         GameObject intro = Trigger("IntroTrigger", null, new Vector3(0, 7, 0), new Vector3(2, 2, 2));
@@ -74,9 +74,9 @@ public class Level {
 
         // A locked edge at the top's front, its pair on the front face, and where each one lets Gruv out
         edge = Add<Edge>(Trigger("Edge", cubeNode, new Vector3(0, 7, 6), new Vector3(14, 2, 2)),
-            ("rotationDirection", new Vector2(-1, 0)), ("side", Sides.up), ("locked", true), ("exitNode", Object("Exit", null, new Vector3(0, 7, -6)).transform));
+            ("rotationDirection", new Vector2(-1, 0)), ("side", Sides.up), ("locked", true), ("exitNode", Create("Exit", null, new Vector3(0, 7, -6)).transform));
         otherEdge = Add<Edge>(Trigger("OtherEdge", cubeNode, new Vector3(0, 6, 7), new Vector3(14, 2, 2)),
-            ("rotationDirection", new Vector2(1, 0)), ("side", Sides.front), ("otherEdge", edge), ("exitNode", Object("OtherExit", null, new Vector3(0, 7, 6)).transform));
+            ("rotationDirection", new Vector2(1, 0)), ("side", Sides.front), ("otherEdge", edge), ("exitNode", Create("OtherExit", null, new Vector3(0, 7, 6)).transform));
         edge.otherEdge = otherEdge;
 
         // A red key, and a red lock that unlocks the edge
@@ -85,19 +85,19 @@ public class Level {
         lockTrigger = Add<LockTrigger>(lockObject, ("color", Colors.red), ("events", Events(Add<UnlockEdgeReceiver>(lockObject, ("edge", edge)))));
 
         // A wall in the front face that rises out of it while the front is up
-        wall = Add<MoveWall>(Object("Wall", nodes[4], new Vector3(3, -1, 0)), ("side", Sides.front), ("onSidePosition", new Vector3(3, 1, 0)));
+        wall = Add<MoveWall>(Create("Wall", nodes[4], new Vector3(3, -1, 0)), ("side", Sides.front), ("onSidePosition", new Vector3(3, 1, 0)));
 
         // The credits trigger in the middle of the front face, and the credits that it shows
-        credits = Object("Credits");
-        GUIText[] wave1 = { Object("Title", credits.transform).AddComponent<GUIText>() };
-        GUIText[] wave2 = { Object("Thanks", credits.transform).AddComponent<GUIText>() };
+        credits = Create("Credits");
+        GUIText[] wave1 = { Create("Title", credits.transform).AddComponent<GUIText>() };
+        GUIText[] wave2 = { Create("Thanks", credits.transform).AddComponent<GUIText>() };
         GUITexture fadeUp = credits.AddComponent<GUITexture>();
         fadeUp.color = new Color(1, 1, 1, 1);
         Add<Credits>(credits, ("fadeUp", fadeUp), ("wave1", wave1), ("wave2", wave2));
         Add<EnterCredits>(Trigger("CreditsTrigger", cubeNode, new Vector3(0, 0, 7), new Vector3(2, 2, 2)), ("credits", credits), ("events", new EventHolder()));
     }
 
-    private GameObject Object(string name, Transform parent = null, Vector3 localPosition = default) {
+    private GameObject Create(string name, Transform parent = null, Vector3 localPosition = default) {
         GameObject gameObject = new GameObject(name);
         gameObject.SetActive(false);
         gameObject.transform.parent = parent;
@@ -107,7 +107,7 @@ public class Level {
     }
 
     private GameObject Trigger(string name, Transform parent, Vector3 localPosition, Vector3 size) {
-        GameObject gameObject = Object(name, parent, localPosition);
+        GameObject gameObject = Create(name, parent, localPosition);
         BoxCollider box = gameObject.AddComponent<BoxCollider>();
         box.isTrigger = true;
         box.size = size;

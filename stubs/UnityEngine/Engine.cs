@@ -11,7 +11,7 @@ namespace UnityEngine {
     }
 
     public enum KeyCode {
-        None, UpArrow, DownArrow, LeftArrow, RightArrow, W, A, S, D, Space, Return, Escape,
+        UpArrow, DownArrow, LeftArrow, RightArrow, W, A, S, D, Space, Return, Escape,
         Keypad0, Keypad2, Keypad4, Keypad6, Keypad8, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6
     }
 

@@ -10,7 +10,7 @@ public static class Program {
         string line;
         while (!Host.quit && (line = Console.ReadLine()) != null) {
             string[] words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            int frames = 1;
+            int frames;
             if (words.Length > 0 && int.TryParse(words[0], out frames)) {
                 words = words.Skip(1).ToArray();
             } else {

@@ -201,8 +201,10 @@ public class JobTests : IDisposable {
         AudioSource source = Playing()[0].source;
         Assert.True(source.isPlaying);
         Assert.Equal(2, source.pitch);
+        Playing()[0].sound.volume = 0.5f;
         Run(22);
-        Assert.InRange(source.volume, 0.1f, 0.9f);
+        // The fade starts from the sound's own volume
+        Assert.InRange(source.volume, 0.1f, 0.4f);
         Run(10);
         Assert.False(source.isPlaying);
         Assert.Empty(Playing());

@@ -100,7 +100,7 @@ public class AudioManager : MonoBehaviour {
 
             if (Time.time > playing.stopAt - fadeTime) {
                 float t = Mathf.InverseLerp(playing.stopAt - fadeTime, playing.stopAt, Time.time);
-                playing.source.volume = 1 - Mathf.Clamp01(t);
+                playing.source.volume = playing.sound.volume * (1 - Mathf.Clamp01(t));
             }
         }
     }

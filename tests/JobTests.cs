@@ -249,7 +249,8 @@ public class JobTests : IDisposable {
         Assert.Equal("Jump", animator.triggers[^1]);
         Run(15);
         Near(new Vector3(0, 11, 4), gruvAt);
-        Run(45);
+        // Each half takes the blend's duration, 0.5 s
+        Run(17);
         Near(new Vector3(0, 7, 4), gruvAt);
         level.edge.Unlock();
         Run(20, KeyCode.W);

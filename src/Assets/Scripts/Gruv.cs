@@ -196,7 +196,7 @@ public class Gruv : MonoBehaviour {
                     nextPos.z = Mathf.Lerp(fromPos.z, toPos.z, valZ);
                     transform.position = nextPos;
 
-                    if (blendTime >= 1) {
+                    if (blendTime >= d) {
                         transform.position = toPos;
                         if (isRotating) {
                             ReturnToGround();

@@ -181,14 +181,11 @@ public class Gruv : MonoBehaviour {
                     blendTime += Time.deltaTime;
 
                     BlendValues blend = isRotating ? blendUp : blendDown;
-                    float d = blend.duration;
-                    AnimationCurve bc = blend.blendCurve;
-                    AnimationCurve by = blend.blendCurveY;
-                    AnimationCurve bc1 = blend.blendCurve;
+                    float duration = blend.duration;
 
-                    float valX = bc.Evaluate(blendTime / d);
-                    float valY = by.Evaluate(blendTime / d);
-                    float valZ = bc1.Evaluate(blendTime / d);
+                    float valX = blend.blendCurve.Evaluate(blendTime / duration);
+                    float valY = blend.blendCurveY.Evaluate(blendTime / duration);
+                    float valZ = blend.blendCurve.Evaluate(blendTime / duration);
 
                     Vector3 nextPos = Vector3.zero;
                     nextPos.x = Mathf.Lerp(fromPos.x, toPos.x, valX);
@@ -196,7 +193,7 @@ public class Gruv : MonoBehaviour {
                     nextPos.z = Mathf.Lerp(fromPos.z, toPos.z, valZ);
                     transform.position = nextPos;
 
-                    if (blendTime >= d) {
+                    if (blendTime >= duration) {
                         transform.position = toPos;
                         if (isRotating) {
                             ReturnToGround();
@@ -210,9 +207,7 @@ public class Gruv : MonoBehaviour {
                     inputVelocity = CameraScript.instance.direction.TransformDirection(inputVelocity);
 
                     if (inputVelocity.magnitude > 0.2f) {
-                        float speed = 0;
-
-                        speed = inputVelocity.magnitude / Vector2.one.magnitude;
+                        float speed = inputVelocity.magnitude / Vector2.one.magnitude;
                         speed = Mathf.Clamp01(speed);
 
                         walking = true;
@@ -226,12 +221,11 @@ public class Gruv : MonoBehaviour {
                         footsteps.volume = currentSpeed * footstepsVolume;
                         footsteps.pitch = footstepsPitch;
 
-                        Quaternion roteTo = transform.rotation;
                         if (inputVelocity.magnitude > 0.2f) {
-                            Quaternion toRotato = Quaternion.LookRotation(-inputVelocity.normalized, Vector3.up);
-                            toRotato = Quaternion.Slerp(roteTo, toRotato, Time.deltaTime * turningSpeed);
+                            Quaternion toRotation = Quaternion.LookRotation(-inputVelocity.normalized, Vector3.up);
+                            toRotation = Quaternion.Slerp(transform.rotation, toRotation, Time.deltaTime * turningSpeed);
 
-                            transform.rotation = toRotato;
+                            transform.rotation = toRotation;
                         }
                     } else {
                         model.animator.SetFloat("Speed", Mathf.Clamp01(inputVelocity.magnitude), speedDamp, Time.deltaTime);

@@ -70,7 +70,7 @@ public class Gruv : MonoBehaviour {
     
     private bool isNewRotating;
     private bool rotIsWalkingUp;
-    private bool rotIsWalkingFoward;
+    private bool rotIsWalkingForward;
     private Vector3 rotTopPos;
     private Vector3 rotBotPos;
     private Quaternion rotFromRotation;
@@ -135,9 +135,9 @@ public class Gruv : MonoBehaviour {
                     if (rotDuration > timeWalkingUp) {
                         rotDuration = 0;
                         rotIsWalkingUp = false;
-                        rotIsWalkingFoward = true;
+                        rotIsWalkingForward = true;
                     }
-                } else if (rotIsWalkingFoward) {
+                } else if (rotIsWalkingForward) {
                     model.animator.SetFloat("Speed", 1, speedDamp, Time.deltaTime);
                     
                     rotDuration += Time.deltaTime;
@@ -155,7 +155,7 @@ public class Gruv : MonoBehaviour {
                         transform.position = pos;
 
                         rotDuration = 0;
-                        rotIsWalkingFoward = false;
+                        rotIsWalkingForward = false;
                         isNewRotating = false;
 
                         Edge.SetCanDisableIgnore();
@@ -261,7 +261,7 @@ public class Gruv : MonoBehaviour {
     public void SetNewRotating(Transform box) {
         isNewRotating = true;
         rotIsWalkingUp = false;
-        rotIsWalkingFoward = false;
+        rotIsWalkingForward = false;
 
         Vector3 pos = transform.position;
         Quaternion rot = transform.rotation;

@@ -25,11 +25,6 @@ namespace UnityEngine {
         public static float GetAxis(string axisName) => 0;
     }
 
-    public struct LayerMask {
-        // No layers are set up.
-        public static int NameToLayer(string layerName) => -1;
-    }
-
     // A blank silent clip of a length: it stands for the missing sound art.
     public class AudioClip : Object {
         public readonly float length;

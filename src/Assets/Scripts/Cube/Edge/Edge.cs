@@ -70,12 +70,10 @@ public class Edge : MonoBehaviour {
 
             Vector3 pos = Gruv.instance.transform.position;
 
-            int mask = 1 << LayerMask.NameToLayer("edges");
             bool edgeInProx = false;
 
 
             foreach (Edge edge in edges) {
-                Vector3 dir = edge.box.center - pos;
                 bool contains = edge.box.bounds.Contains(pos);
 
                 if (!edge.disabled) {

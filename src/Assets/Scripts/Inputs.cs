@@ -12,11 +12,11 @@ public class ButtonHandler {
     }
 
     public void Update(KeyCode key) {
-        bool gKD = Input.GetKeyDown(key);
-        bool gKH = Input.GetKey(key);
-        bool gKU = Input.GetKeyUp(key);
+        bool keyDown = Input.GetKeyDown(key);
+        bool keyHeld = Input.GetKey(key);
+        bool keyUp = Input.GetKeyUp(key);
 
-        if (gKD) {
+        if (keyDown) {
             if (!hold) {
                 press = true;
             } else {
@@ -25,11 +25,11 @@ public class ButtonHandler {
                 }
             }
         }
-        if (gKU && !hold) {
+        if (keyUp && !hold) {
             release = true;
         }
 
-        hold |= gKH;
+        hold |= keyHeld;
 
     }
 }

@@ -120,8 +120,8 @@ public class CubeMap : MonoBehaviour {
         Transform fromNode = GetSideNode(from);
         Transform toNode = GetSideNode(to);
 
-        Vector3 vv = fromNode.InverseTransformPoint(pos);
-        return toNode.TransformPoint(vv);
+        Vector3 localPos = fromNode.InverseTransformPoint(pos);
+        return toNode.TransformPoint(localPos);
     }
 
     private static Transform GetSideNode(Sides side) {
